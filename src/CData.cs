@@ -16,9 +16,16 @@ public static class CData
             // midnight.
             String str = "";
             ChineseLunisolarCalendar cal = new ChineseLunisolarCalendar();
-            // The lunar month number from the calendar is passed to the current culture's month
-            // name list, so this part of the text depends on the culture the program runs under.
-            str = "今天是" + System.DateTime.Today.ToString("yyyy年MM月dd日 ") + CultureInfo.CurrentCulture.DateTimeFormat.GetDayName(System.DateTime.Now.DayOfWeek) + " 农历" + CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(cal.GetMonth(System.DateTime.Today)) + GetDayDaXie(cal.GetDayOfMonth(System.DateTime.Today));
+            // The calendar counts a leap month as a month of its own (1 to 13), so from the leap
+            // month on the number is taken back by one: the leap month gets the name of the month
+            // it repeats.
+            int month = cal.GetMonth(System.DateTime.Today);
+            int leapMonth = cal.GetLeapMonth(cal.GetYear(System.DateTime.Today));
+            if (leapMonth > 0 && month >= leapMonth)
+                month--;
+            // The lunar month number is passed to the current culture's month name list, so this
+            // part of the text depends on the culture the program runs under.
+            str = "今天是" + System.DateTime.Today.ToString("yyyy年MM月dd日 ") + CultureInfo.CurrentCulture.DateTimeFormat.GetDayName(System.DateTime.Now.DayOfWeek) + " 农历" + CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(month) + GetDayDaXie(cal.GetDayOfMonth(System.DateTime.Today));
             string result = "";
             // Searches back from today, up to 29 days, for the nearest day on which a solar term
             // falls. If no day in that range matches, result stays empty and the text ends with no
