@@ -184,12 +184,13 @@ namespace Mydb
             {
                 cmd.Connection.Open();
                 // With CloseConnection, closing the reader closes its connection, so the caller
-                // must close or dispose the reader. On any error, null is returned and the caller
-                // has to check for it.
+                // must close or dispose the reader. On any error, the connection is closed here,
+                // null is returned and the caller has to check for it.
                 reader = cmd.ExecuteReader(CommandBehavior.CloseConnection);
             }
             catch (Exception)
             {
+                cmd.Connection.Close();
             }
             return reader;
         }
@@ -206,6 +207,7 @@ namespace Mydb
             }
             catch (Exception)
             {
+                cmd.Connection.Close();
             }
             return reader;
         }
@@ -227,7 +229,7 @@ namespace Mydb
             }
             catch(Exception exp)
             {
-                // Unlike the other overloads, errors here reach the caller instead of being
+                // As in the other overloads, errors here reach the caller instead of being
                 // swallowed.
                 throw exp;
             }
@@ -258,14 +260,12 @@ namespace Mydb
                 da.Fill(dsData);
             }
             catch (Exception)
-            { }
+            { throw; }
             finally
             {
                 cmd.Connection.Close();
                 cmd.Connection.Dispose();            
             }
-            // Errors are swallowed. If Fill fails, the DataSet holds no table and indexing it
-            // throws here instead.
             return dsData.Tables[0];
         }
 
@@ -380,14 +380,12 @@ namespace Mydb
             }
             catch (Exception)
             {
-
+                throw;
             }
             finally
             {
                 cmd.Connection.Close();
             }
-            // If opening or Fill fails, the error is swallowed and indexing the empty DataSet
-            // throws here.
             return dsData.Tables[0];
         }
 
