@@ -34,7 +34,7 @@ public static class CData
             {
                 // i is zero or negative, so the first day checked is today, then each earlier day
                 // in turn.
-                result = ChineseTwentyFourDay(DateTime.Now.AddDays(Convert.ToDouble(i)));
+                result = ChineseTwentyFourDay(DateTime.Now.AddDays(i));
                 if (result != "")
                     break;
             }
