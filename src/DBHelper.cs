@@ -44,7 +44,6 @@ namespace Mydb
             int result = -1;
             OracleCommand cmd = new OracleCommand(safeSql, GetConnection());
             OracleTransaction trans = null;
-            cmd.Transaction = trans;
             try
             {
                 cmd.Connection.Open();
